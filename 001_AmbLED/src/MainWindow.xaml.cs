@@ -4,7 +4,6 @@ using dmLib.MailSlot;
 using Gigabyte.EnvironmentControl.Agent.Helper;
 using Gigabyte.EnvironmentControl.EnvironmentUIParameter;
 using Gigabyte.EnvironmentControl.Service.AppCenter;
-using Gigabyte.EnvironmentControl.UIControl;
 using Gigabyte.WinRegistry;
 using Microsoft.Win32;
 using System;
@@ -45,7 +44,7 @@ namespace AmbLED
         /// Colour change intervals in milliseconds, from 1 second to 10 minutes. The interval index
         /// selects one of them.
         /// </summary>
-        private int[] timeInterval2 = { 1000, 3000, 5000, 10000, 60000, 180000, 300000, 600000 };
+        internal static int[] timeInterval2 = { 1000, 3000, 5000, 10000, 60000, 180000, 300000, 600000 };
         private int iSeqIdx = 0;
         public UInt32 siv_Pid = 0;
         public UInt32 LedIdv4 = 0;
@@ -262,6 +261,11 @@ namespace AmbLED
 
             InitObjects(REG_SUBKEY_DEFAULT_ROOT_FOLDER);
             InitWatcher();
+
+            msSrv.MailslotName = "\\\\.\\mailslot\\msAmbLed";
+            msSrv.MsgNotifyd += MsgReached;
+            msSrv.CreateSlot();
+            SystemEvents.PowerModeChanged += OnPowerModeChanged;
 		}
 
 		#region "Event handle"
@@ -468,6 +472,7 @@ namespace AmbLED
             {
                 this.Opacity = 1;
                 ShowInTaskbar = true;
+                Show();
                 Topmost = true;
                 // This blocks the calling thread for two seconds while the window stays topmost.
                 // The window is then released from topmost.
@@ -1710,7 +1715,7 @@ namespace AmbLED
             }
         }
 
-        private void WrReg(LedType lType)
+        internal void WrReg(LedType lType)
         {
             RegistryKey microsoftKey = Registry.LocalMachine;
             string instKey = @"Software\Gigabyte\AppCenter\ApInfo\AmbientLED";

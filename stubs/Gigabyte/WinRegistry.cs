@@ -1,0 +1,81 @@
+// Stand-in for the vendor registry library: a registry key handle and a watcher of one value,
+// through Microsoft.Win32's registry and WMI's RegistryValueChangeEvent (System.Management).
+using Microsoft.Win32;
+using System;
+using System.Management;
+
+namespace Gigabyte.WinRegistry
+{
+    public class RegistryKeyHandle
+    {
+        public bool IsSubkeyExist(RegistryHive hive, string subkey)
+        {
+            using (RegistryKey key = RegistryKey.OpenBaseKey(hive, RegistryView.Default).OpenSubKey(subkey))
+            {
+                return key != null;
+            }
+        }
+
+        public void CreateSubKey(RegistryHive hive, string subkey)
+        {
+            RegistryKey.OpenBaseKey(hive, RegistryView.Default).CreateSubKey(subkey).Close();
+        }
+
+        /// <summary>Gives false, and 0, when the key or the value is missing.</summary>
+        public bool ReadDwordValue(RegistryHive hive, string subkey, string name, out uint value)
+        {
+            value = 0;
+            using (RegistryKey key = RegistryKey.OpenBaseKey(hive, RegistryView.Default).OpenSubKey(subkey))
+            {
+                object val = (key == null) ? null : key.GetValue(name);
+                if (val == null)
+                {
+                    return false;
+                }
+                value = unchecked((uint)(int)val);
+                return true;
+            }
+        }
+
+        public void WriteDwordValue(RegistryHive hive, string subkey, string name, uint value)
+        {
+            using (RegistryKey key = RegistryKey.OpenBaseKey(hive, RegistryView.Default).CreateSubKey(subkey))
+            {
+                key.SetValue(name, unchecked((int)value), RegistryValueKind.DWord);
+            }
+        }
+    }
+
+    public class RegistryValueChangeData
+    {
+        public string ValueName { get; set; }
+    }
+
+    public class RegistryValueChangedEventArgs : EventArgs
+    {
+        public RegistryValueChangeData RegistryValueChangeData { get; set; }
+    }
+
+    public class RegistryValueChange
+    {
+        private ManagementEventWatcher watcher;
+
+        public event EventHandler<RegistryValueChangedEventArgs> RegistryValueChanged;
+
+        /// <summary>Watches one value; the subkey comes already escaped for WQL.</summary>
+        public RegistryValueChange(RegistryKey hive, string subkey, string valueName)
+        {
+            watcher = new ManagementEventWatcher(new WqlEventQuery(string.Format(
+                "SELECT * FROM RegistryValueChangeEvent WHERE Hive = '{0}' AND KeyPath = '{1}' AND ValueName = '{2}'", hive.Name, subkey, valueName)));
+            watcher.EventArrived += (sender, e) => RegistryValueChanged?.Invoke(this, new RegistryValueChangedEventArgs
+            {
+                RegistryValueChangeData = new RegistryValueChangeData { ValueName = (string)e.NewEvent["ValueName"] }
+            });
+        }
+
+        public void Start()
+        {
+            watcher.Start();
+        }
+    }
+}
