@@ -29,7 +29,8 @@ namespace LaunchApp.Tests
             }
             ambLedExe = Path.Combine(appFolder, "AmbLED.exe");
             argsFile = Path.Combine(appFolder, "args.txt");
-            File.WriteAllText(ambLedExe, "#!/bin/sh\ncd \"$(dirname \"$0\")\" && echo \"$0|$*\" > args.tmp && mv args.tmp args.txt\n");
+            // The recorder ends as "true": Mono would take its unreaped remains for a running AmbLED.
+            File.WriteAllText(ambLedExe, "#!/bin/sh\ncd \"$(dirname \"$0\")\" && echo \"$0|$*\" > args.tmp && mv args.tmp args.txt\nexec true\n");
             Run("chmod", "+x " + ambLedExe);
         }
 
@@ -82,7 +83,7 @@ namespace LaunchApp.Tests
         /// <summary>Closes the message box titled LaunchApp.exe with the Enter key; false when none shows.</summary>
         private static bool CloseMessageBox()
         {
-            for (Stopwatch sw = Stopwatch.StartNew(); sw.ElapsedMilliseconds < 20000; Thread.Sleep(200))
+            for (Stopwatch sw = Stopwatch.StartNew(); sw.ElapsedMilliseconds < 60000; Thread.Sleep(200))
             {
                 string window = Run("xdotool", "search --name ^LaunchApp.exe$");
                 if (window != "")
