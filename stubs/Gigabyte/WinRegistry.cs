@@ -21,19 +21,12 @@ namespace Gigabyte.WinRegistry
             RegistryKey.OpenBaseKey(hive, RegistryView.Default).CreateSubKey(subkey).Close();
         }
 
-        /// <summary>Gives false, and 0, when the key or the value is missing.</summary>
-        public bool ReadDwordValue(RegistryHive hive, string subkey, string name, out uint value)
+        /// <summary>Gives 0 when the key or the value is missing.</summary>
+        public void ReadDwordValue(RegistryHive hive, string subkey, string name, out uint value)
         {
-            value = 0;
             using (RegistryKey key = RegistryKey.OpenBaseKey(hive, RegistryView.Default).OpenSubKey(subkey))
             {
-                object val = (key == null) ? null : key.GetValue(name);
-                if (val == null)
-                {
-                    return false;
-                }
-                value = unchecked((uint)(int)val);
-                return true;
+                value = unchecked((uint)(int)((key == null) ? 0 : key.GetValue(name, 0)));
             }
         }
 
