@@ -28,7 +28,8 @@ namespace AmbLED.LEDFunc
             }
         }
 
-        /// <summary>Sends the chosen colour, each channel scaled by the peak level, in beat mode (4).</summary>
+        /// <summary>Sends the chosen colour, each channel scaled by the peak level, in beat mode (4), while
+        /// App.iAudioLed is beat mode.</summary>
         private void BeatWork()
         {
             try
@@ -45,7 +46,11 @@ namespace AmbLED.LEDFunc
                         {
                             beatColor |= (uint)(((color >> shift) & 0xFF) * level) << shift;
                         }
-                        MainWindow.mncLedObj.SetLedMode_1(-1, 4, beatColor, App.LedId);
+                        // Sent only in beat mode: the switch or another mode may have set the LEDs since the work started.
+                        if (App.iAudioLed == AudioLedMode.LedTempo)
+                        {
+                            MainWindow.mncLedObj.SetLedMode_1(-1, 4, beatColor, App.LedId);
+                        }
                         Thread.Sleep(BEAT_PERIOD_MS);
                     }
                 }

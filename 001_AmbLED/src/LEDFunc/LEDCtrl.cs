@@ -24,6 +24,26 @@ namespace AmbLED.LEDFunc
         public uint iTrueColorSetting;
         public uint iTrueColorSetting1;
 
+        /// <summary>Takes the mode and the two colours the controller holds now; a controller that holds
+        /// none, or a mode with no code here, leaves them as they are.</summary>
+        public LEDCtrl()
+        {
+            int code;
+            uint color, color1;
+            if (MainWindow.mncLedObj.GetLedSetting(-1, out code, out color, out color1, App.LedId))
+            {
+                foreach (KeyValuePair<AudioLedMode, int> mode in modeCodes)
+                {
+                    if (mode.Value == code)
+                    {
+                        iAudLedSetting = mode.Key;
+                    }
+                }
+                iTrueColorSetting = color;
+                iTrueColorSetting1 = color1;
+            }
+        }
+
         /// <summary>The board's function type, read from its LED id by MainWindow.</summary>
         public uint LedFuncType
         {
