@@ -39,16 +39,16 @@ namespace AmbLED.LEDFunc
                 {
                     while (beatWorking)
                     {
-                        float level = device.AudioMeterInformation.MasterPeakValue;
-                        uint color = (Application.Current as App).uColorSelected;
-                        uint beatColor = 0xFF000000;
-                        for (int shift = 0; shift < 24; shift += 8)
-                        {
-                            beatColor |= (uint)(((color >> shift) & 0xFF) * level) << shift;
-                        }
-                        // Sent only in beat mode: the switch or another mode may have set the LEDs since the work started.
+                        // Only in beat mode: the switch or another mode may have set the LEDs since the work started.
                         if (App.iAudioLed == AudioLedMode.LedTempo)
                         {
+                            float level = device.AudioMeterInformation.MasterPeakValue;
+                            uint color = (Application.Current as App).uColorSelected;
+                            uint beatColor = 0xFF000000;
+                            for (int shift = 0; shift < 24; shift += 8)
+                            {
+                                beatColor |= (uint)(((color >> shift) & 0xFF) * level) << shift;
+                            }
                             MainWindow.mncLedObj.SetLedMode_1(-1, 4, beatColor, App.LedId);
                         }
                         Thread.Sleep(BEAT_PERIOD_MS);
