@@ -532,10 +532,10 @@ namespace AmbLED
                             result = (int)microsoftKey.GetValue("LedColor", (int)LEDColor.Green);
                             break;
                         case LedType.TrueColorLed:
-                            result = (int)microsoftKey.GetValue("TrueColor", (uint)0xFFFF0000);
+                            result = (int)microsoftKey.GetValue("TrueColor", unchecked((int)0xFFFF0000));
                             break;
                         case LedType.TrueColorLed1:
-                            result = (int)microsoftKey.GetValue("TrueColor1", (uint)0xFFFF0000);
+                            result = (int)microsoftKey.GetValue("TrueColor1", unchecked((int)0xFFFF0000));
                             break;
                         case LedType.ColorLedMode:
                             result = (int)microsoftKey.GetValue("LedColorMode", (int)LedColorMode.COLOR_DEFAULT);
@@ -2222,12 +2222,12 @@ namespace AmbLED
             {
                 return false;
             }
-            // Only families 4, 6, 7 and 8 are accepted. The controller object is created only for
-            // IT8688 boards, so any other controller leaves mncLedObj null.
+            // Only families 4, 6, 7 and 8 are accepted, and only with an IT8688 controller, the one
+            // mncLedObj drives.
             if (siv_Pid== 0x04)
             {
                 LedCtrlBy = GetLedCtrlBy();
-                if (LedCtrlBy == LED_CTRL_BY.Unknown)
+                if (LedCtrlBy != LED_CTRL_BY.IT8688)
                 {
                     return false;
                 }
@@ -2475,7 +2475,7 @@ namespace AmbLED
                     }
                     else if (MB_Id == MBIdentify.I_B460)
                     {
-                        if (0x01 < LedFuncType && LedFuncType < 0x06)
+                        if (0x01 <= LedFuncType && LedFuncType < 0x06)
                             _ledCtrlBy = LED_CTRL_BY.IT8688;
                     }
                     else if (MB_Id == MBIdentify.I_H410)
