@@ -363,7 +363,7 @@ namespace AmbLED
                 InitLedColorModeRdoBtnClickHandler();
                 InitRadioBtnClickHandler();
 
-                if ((int)App.iAudioLed != (int)AudioLedMode.LedOff)
+                if (App.iAudioLed != AudioLedMode.LedOff)
                 {
                     bFromSetIsCheckedProperty = true;
                     ckbx_audLedMode.IsChecked = true;
@@ -1572,7 +1572,7 @@ namespace AmbLED
                                 // This is the same three-bit field as led_def_color, but it is
                                 // kept unshifted. So 0x3000 here matches led_def_color 3, and any
                                 // value from 0x4000 up falls through to green.
-                                uint uPlatformLedIdx = (LedIdv4 & (uint)0x7000);
+                                uint uPlatformLedIdx = (LedIdv4 & 0x7000);
                                 if (uPlatformLedIdx == 0)
                                 {
                                     App.LedObj.iTrueColorSetting = 0x00ff0000;
@@ -1643,7 +1643,7 @@ namespace AmbLED
                 App.iRearLedVal = RearPanelLedMode.LedOff;
             }
             // The rear panel setting is persisted only while the ambient LED is not off.
-            if ((int)App.iAudioLed != (int)AudioLedMode.LedOff)
+            if (App.iAudioLed != AudioLedMode.LedOff)
             {
                 WrReg(LedType.RearPanelLed);
             }
@@ -1779,7 +1779,7 @@ namespace AmbLED
                     // Controllers with function type 6 or above restore random true-colour mode
                     // with the saved interval after resume. Lower types reapply the three-colour
                     // setting and, from type 3, the rear panel LED.
-                    if ((int)App.LedObj.LedFuncType >= 6)
+                    if (App.LedObj.LedFuncType >= 6)
                     {
                         if (App.iLedColorMode == LedColorMode.COLOR_AUTO)
                         {
@@ -1792,7 +1792,7 @@ namespace AmbLED
                     else
                     {
                         App.LedObj.SetLedColor((uint)App.iLedColor);
-                        if ((int)App.LedObj.LedFuncType >= 3)
+                        if (App.LedObj.LedFuncType >= 3)
                         {
                             if (App.iRearLedVal == RearPanelLedMode.LedOn)
                             {
@@ -1904,8 +1904,8 @@ namespace AmbLED
                         // The window hides instead of closing only when the LED is on and the
                         // three-colour setting is Auto. Every other state closes the window.
                         if ((App.iAudioLed == AudioLedMode.LedNotSupport) ||
-                            ((int)App.iAudioLed == (int)AudioLedMode.LedOff) ||
-                            (((int)App.iAudioLed != (int)AudioLedMode.LedOff) && (App.iLedColor != LEDColor.Auto)))
+                            (App.iAudioLed == AudioLedMode.LedOff) ||
+                            ((App.iAudioLed != AudioLedMode.LedOff) && (App.iLedColor != LEDColor.Auto)))
                         {
                             this.Close();
                         }
@@ -2027,7 +2027,7 @@ namespace AmbLED
         {
             // Controllers with LedFuncType 6 or above run their own colour changes, so software
             // rolling applies only below 6.
-            if ((int)App.LedObj.LedFuncType < 6)
+            if (App.LedObj.LedFuncType < 6)
             {
                 App.LedObj.SetLedColor((uint)iColorSeqAry[iSeqIdx]);
                 // Same wrap as t2_handler, but the index is advanced after the colour is shown
@@ -2135,7 +2135,7 @@ namespace AmbLED
             App.Intev_idx = (int)sld.Value;
             WrReg("IntervalIdx", sld.Value, RegistryValueKind.DWord);
 
-            if ((int)App.LedObj.LedFuncType >= 6)
+            if (App.LedObj.LedFuncType >= 6)
             {
                 App.LedObj.SetTrueColorMode(TimeSpan.FromSeconds((timeInterval2[App.Intev_idx] / 1000)));
             }
@@ -2530,7 +2530,7 @@ namespace AmbLED
 
 		private uint GetPlatform()
 		{
-			uint uRet = (uint)ERROR_SUCCESS;
+			uint uRet = ERROR_SUCCESS;
 			RegistryKey microsoftKey = Registry.LocalMachine;
 			string instKey = @"HARDWARE\DESCRIPTION\System\CentralProcessor\0";
 			try
@@ -2555,17 +2555,17 @@ namespace AmbLED
 					else
 					{
 						// An empty brand string is reported as an invalid operation.
-						uRet = (uint)ERROR_INVALID_OPERATION;   //can't the cpu brand string, return not support.
+						uRet = ERROR_INVALID_OPERATION;   //can't the cpu brand string, return not support.
 					}
 				}
 				else
 				{
-					uRet = (uint)ERROR_INVALID_OPERATION;
+					uRet = ERROR_INVALID_OPERATION;
 				}
 			}
 			catch (Exception ex)
 			{
-				uRet = (uint)ERROR_INVALID_OPERATION;
+				uRet = ERROR_INVALID_OPERATION;
 				App.eLog.wrLog("[ex391]: GetPlatform(), " + ex.Message, true);
 			}
 			finally
