@@ -311,11 +311,11 @@ namespace AmbLED
                     // The saved mode is used on a new boot only when it is beat, or when the LED
                     // object reports no setting. Otherwise the setting reported by LedObj wins and
                     // is written back.
-                    AudioLedMode ledColorMode = iAudLedNewVal = App.iAudioLed = (AudioLedMode)GetSetting(LedType.AudioLed);
+                    iAudLedNewVal = App.iAudioLed = (AudioLedMode)GetSetting(LedType.AudioLed);
                     if (App.iAudioLed != AudioLedMode.LedTempo && App.LedObj.iAudLedSetting != AudioLedMode.LedNotSupport)
                     {
-                        ledColorMode = iAudLedNewVal = App.LedObj.iAudLedSetting;
-                        App.iAudioLed = ledColorMode;
+                        iAudLedNewVal = App.LedObj.iAudLedSetting;
+                        App.iAudioLed = iAudLedNewVal;
 
                     }
                     WrReg(LedType.AudioLed);
@@ -323,14 +323,13 @@ namespace AmbLED
                 }
                 else
                 {
-                    AudioLedMode ledColorMode = iAudLedNewVal = App.iAudioLed = (AudioLedMode)GetSetting(LedType.AudioLed);
+                    iAudLedNewVal = App.iAudioLed = (AudioLedMode)GetSetting(LedType.AudioLed);
                     App.iLedColor = (LEDColor)GetSetting(LedType.ThreeColorLed);
                     App.LedObj.iTrueColorSetting = (uint)GetSetting(LedType.TrueColorLed);
                     App.LedObj.iTrueColorSetting1 = (uint)GetSetting(LedType.TrueColorLed1);
                 }
 
-                LedColorMode ledColorMode1;
-                iLedColorModeNewVal = App.iLedColorMode = ledColorMode1 = (LedColorMode)GetSetting(LedType.ColorLedMode);
+                iLedColorModeNewVal = App.iLedColorMode = (LedColorMode)GetSetting(LedType.ColorLedMode);
                 // The first-run defaults are written with a zero alpha byte, for example
                 // 0x00FF0000. Forcing the top byte here makes them opaque ARGB (0xFFFF0000) before
                 // they reach the controller or the UI.
@@ -848,7 +847,7 @@ namespace AmbLED
                 {
                     if (i < 6)
                     {
-                        iSeqIdx = i += 1;
+                        iSeqIdx = i + 1;
                     }
                     else
                     {
@@ -1199,8 +1198,7 @@ namespace AmbLED
         /// </summary>
         private void SetLedMode()
         {
-			AudioLedMode iNewVal = iAudLedNewVal; 
-            switch (iNewVal)
+            switch (iAudLedNewVal)
             {
                 case AudioLedMode.LedOff: //on to off
                     switch (MB_Id)
@@ -1539,7 +1537,7 @@ namespace AmbLED
                     {
                         // A first run always starts in still mode, with colours chosen per board
                         // from the ID's colour field.
-                        AudioLedMode ledColorMode = iAudLedNewVal = App.iAudioLed = AudioLedMode.LedOn;
+                        iAudLedNewVal = App.iAudioLed = AudioLedMode.LedOn;
                         switch (MB_Id)
                         {
                             case MBIdentify.I_B460:
@@ -1771,8 +1769,7 @@ namespace AmbLED
 
         void OnPowerModeChanged(object sender, Microsoft.Win32.PowerModeChangedEventArgs e)
         {
-            Microsoft.Win32.PowerModes runMode = e.Mode;
-            switch (runMode)
+            switch (e.Mode)
             {
                 case Microsoft.Win32.PowerModes.Resume:
                     App.LedObj.SetAudioLed(App.iAudioLed);
