@@ -282,7 +282,7 @@ namespace AmbLED
 				if (!CommandLineOptions.IsShowAmbientLed())
 				{
 					bIsCheckBeatMode = true;
-					m_registryKeyManager.WriteDwordValue(RegistryHive.LocalMachine, Subkey, REG_MAIN_WINDOW_STATUS, 1);
+					m_registryKeyManager.WriteDwordValue(RegistryHive.LocalMachine, Subkey, REG_MAIN_WINDOW_STATUS, VAL_STATUS_STOP);
 					Hide();
 				}
 
@@ -967,7 +967,7 @@ namespace AmbLED
             CheckedLedColorRdioBtn((LEDColor)iVal, true);
 
             // Colour code 8 starts software rolling instead of writing a fixed colour.
-            if (iVal == 8)
+            if ((LEDColor)iVal == LEDColor.Auto)
             {
                 StartTimer2();
             }
@@ -2176,7 +2176,7 @@ namespace AmbLED
 			// process keeps running. Any other mode saves the settings and closes normally.
 			if (App.iAudioLed == AudioLedMode.LedTempo)
 			{
-				m_registryKeyManager.WriteDwordValue(RegistryHive.LocalMachine, Subkey, REG_MAIN_WINDOW_STATUS, 1);
+				m_registryKeyManager.WriteDwordValue(RegistryHive.LocalMachine, Subkey, REG_MAIN_WINDOW_STATUS, VAL_STATUS_STOP);
 				e.Cancel = true;
 				Hide();
 			}
@@ -2655,7 +2655,7 @@ namespace AmbLED
 
 			m_registryKeyManager.ReadDwordValue(RegistryHive.LocalMachine, Subkey, REG_MAIN_WINDOW_STATUS, out mainWindowStatus);
 			// MainWindowStatus 0 means "show". Any other value is ignored here.
-			if (mainWindowStatus == 0)
+			if (mainWindowStatus == VAL_STATUS_RUNNING)
 			{
 				// The registry event arrives on a WMI thread, so showing the window has to go
 				// through the dispatcher. Briefly setting Topmost brings the window to the front
