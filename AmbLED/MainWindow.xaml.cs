@@ -94,7 +94,7 @@ namespace AmbLED
 		private RegistryValueChange m_registryValueChange;
         #endregion
 
-        private MonocPlatform monoPaltform;
+        private MonocPlatform monoPlatform;
         private LED_CTRL_BY LedCtrlBy = LED_CTRL_BY.Unknown;
 
         public static monocled.MncLedCtrl mncLedObj = null;
@@ -1385,9 +1385,9 @@ namespace AmbLED
             }
         }
 
-        private void EnableLedCtrl(bool _bEanble)
+        private void EnableLedCtrl(bool _bEnable)
         {
-            if (_bEanble)
+            if (_bEnable)
             {
                 rStill.bIsEnable = true;
                 rPulse.bIsEnable = bBreathSupport;
@@ -2310,7 +2310,7 @@ namespace AmbLED
                     case MBIdentify.I_Z390:
                         if ((LedFuncType > 0x03) && (LedFuncType < 0x07))
                         {
-                            monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
+                            monoPlatform = MonocPlatform.I_Z390_Mono_IT8688;
                             bBreathSupport = ModeSupport((uint)MODE_BitMask.BREATH_MODE);
                             bBeatSupport = ModeSupport((uint)MODE_BitMask.BEAT_MODE);
                             bAutoSupport = ModeSupport((uint)MODE_BitMask.COLORCYCLE_MODE);
@@ -2321,7 +2321,7 @@ namespace AmbLED
                     case MBIdentify.A_X570:
                         if (LedFuncType == 0x0B)
                         {
-                            monoPaltform = MonocPlatform.A_X570_Mono_IT8688;
+                            monoPlatform = MonocPlatform.A_X570_Mono_IT8688;
                             bBreathSupport = ModeSupport((uint)MODE_BitMask.BREATH_MODE);
                             bBeatSupport = ModeSupport((uint)MODE_BitMask.BEAT_MODE);
                             bAutoSupport = ModeSupport((uint)MODE_BitMask.COLORCYCLE_MODE);
@@ -2340,7 +2340,7 @@ namespace AmbLED
                     case MBIdentify.I_Z490:
                         if (LedFuncType == 0x01)
                         {
-                            monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
+                            monoPlatform = MonocPlatform.I_Z390_Mono_IT8688;
                             bBreathSupport = ModeSupport((uint)MODE_BitMask.BREATH_MODE);
                             bBeatSupport = ModeSupport((uint)MODE_BitMask.BEAT_MODE);
                             bAutoSupport = ModeSupport((uint)MODE_BitMask.COLORCYCLE_MODE);
@@ -2353,12 +2353,12 @@ namespace AmbLED
                         // set.
                         if(LedFuncType == 0x01)
                         {
-                            monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
+                            monoPlatform = MonocPlatform.I_Z390_Mono_IT8688;
                             bOnOffOnly = true;
                         }
                         else if (0x01 < LedFuncType && LedFuncType < 0x06)
                         {
-                            monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
+                            monoPlatform = MonocPlatform.I_Z390_Mono_IT8688;
                             bBreathSupport = ModeSupport((uint)MODE_BitMask.BREATH_MODE);
                             bBeatSupport = ModeSupport((uint)MODE_BitMask.BEAT_MODE);
                             bAutoSupport = ModeSupport((uint)MODE_BitMask.COLORCYCLE_MODE);
@@ -2369,7 +2369,7 @@ namespace AmbLED
                     case MBIdentify.I_H410:
                         if (LedFuncType == 0x03)
                         {
-                            monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
+                            monoPlatform = MonocPlatform.I_Z390_Mono_IT8688;
                             bBreathSupport = ModeSupport((uint)MODE_BitMask.BREATH_MODE);
                             bBeatSupport = ModeSupport((uint)MODE_BitMask.BEAT_MODE);
                             bAutoSupport = ModeSupport((uint)MODE_BitMask.COLORCYCLE_MODE);
@@ -2379,7 +2379,7 @@ namespace AmbLED
                         }
                         else if (LedFuncType == 0x01)
                         {
-                            monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
+                            monoPlatform = MonocPlatform.I_Z390_Mono_IT8688;
                             bBreathSupport = ModeSupport((uint)MODE_BitMask.BREATH_MODE);
                             bBeatSupport = ModeSupport((uint)MODE_BitMask.BEAT_MODE);
                             bAutoSupport = ModeSupport((uint)MODE_BitMask.COLORCYCLE_MODE);
@@ -2389,7 +2389,7 @@ namespace AmbLED
                         }
                         else if (LedFuncType == 0x04)
                         {
-                            monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
+                            monoPlatform = MonocPlatform.I_Z390_Mono_IT8688;
                             bBreathSupport = ModeSupport((uint)MODE_BitMask.BREATH_MODE);
                             bBeatSupport = ModeSupport((uint)MODE_BitMask.BEAT_MODE);
                             bAutoSupport = ModeSupport((uint)MODE_BitMask.COLORCYCLE_MODE);
@@ -2409,7 +2409,7 @@ namespace AmbLED
                 bAutoSupport = ModeSupport((uint)MODE_BitMask.COLORCYCLE_MODE);
                 bFlashSupport = ModeSupport((uint)MODE_BitMask.FLASH_MODE);
                 bDFlashSupport = ModeSupport((uint)MODE_BitMask.EVENT_MODE);
-                monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
+                monoPlatform = MonocPlatform.I_Z390_Mono_IT8688;
             }
             else if (siv_Pid== 0x08)
             {
@@ -2418,7 +2418,7 @@ namespace AmbLED
                 bAutoSupport = ModeSupport((uint)MODE_BitMask.COLORCYCLE_MODE);
                 bFlashSupport = ModeSupport((uint)MODE_BitMask.FLASH_MODE);
                 bDFlashSupport = ModeSupport((uint)MODE_BitMask.EVENT_MODE);
-                monoPaltform = MonocPlatform.I_Z390_Mono_IT8688;
+                monoPlatform = MonocPlatform.I_Z390_Mono_IT8688;
             }
             return LedFuncType;
         }

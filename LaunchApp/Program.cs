@@ -69,7 +69,7 @@ namespace LaunchApp
         
         static int Launch(string Exe, string strCmd, bool bWait = false)
         {
-            int bRet = 0;
+            int iRet = 0;
             bool bStart = true;
             Process pro = new Process();
 
@@ -89,11 +89,11 @@ namespace LaunchApp
                 if (bWait)
                 {
                     pro.WaitForExit();
-                    bRet = pro.ExitCode;
+                    iRet = pro.ExitCode;
                 }
                 else
                 {
-                    bRet = (bStart) ? 0 : 1;
+                    iRet = (bStart) ? 0 : 1;
                 }
 
             }
@@ -105,7 +105,7 @@ namespace LaunchApp
             }
             pro.Close();
 
-            return bRet;
+            return iRet;
         }
 
         static bool IsLedAutoMode()
